@@ -1,0 +1,23 @@
+namespace CWSInstaller
+{
+
+    public enum AllowedOperation
+    {
+        /// <summary>
+        /// Zero is None, so an unset value permits no operation.
+        /// </summary>
+        None = 0,
+        Install = 1,
+        Upgrade = 2,
+        Reinstall = 3
+    }
+
+
+    public enum enm_Firewall_Protocol
+    {
+        TCP = 1,
+        UDP = 2,
+        ALL = 3
+    }
+
+}
