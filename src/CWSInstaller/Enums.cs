@@ -9,7 +9,11 @@ namespace CWSInstaller
         None = 0,
         Install = 1,
         Upgrade = 2,
-        Reinstall = 3
+        Reinstall = 3,
+        /// <summary>
+        /// The installed version is newer than the bundled one: nothing is offered.
+        /// </summary>
+        FailNewerVersion = 4
     }
 
 

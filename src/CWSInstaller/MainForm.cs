@@ -288,13 +288,13 @@ namespace CWSInstaller
                     switch (tmeeForward.Results.AllowedOperation)
                     {
                         case AllowedOperation.Install:
-                            operationString = Resources.Summary_InstallingTMEEForward;
+                            operationString = Resources.Summary_InstallingVELNENORForward;
                             break;
                         case AllowedOperation.Upgrade:
-                            operationString = Resources.Summary_UpgradingTMEEForward;
+                            operationString = Resources.Summary_UpgradingVELNENORForward;
                             break;
                         case AllowedOperation.Reinstall:
-                            operationString = Resources.Summary_ReinstallingTMEEForward;
+                            operationString = Resources.Summary_ReinstallingVELNENORForward;
                             break;
                     }
                     if (!String.IsNullOrEmpty(operationString))
@@ -303,7 +303,7 @@ namespace CWSInstaller
                         summaryControl.SummaryText = sb.ToString();
                         if (!tmeeForward.InstallProduct(sb))
                         {
-                            sb.AppendLine(Resources.Summary_InstallingTMEEForwardFailed);
+                            sb.AppendLine(Resources.Summary_InstallingVELNENORForwardFailed);
                             summaryControl.SummaryText = sb.ToString();
                             summaryControl.EnableContinueButton();
                             return;
@@ -390,12 +390,12 @@ namespace CWSInstaller
 
                 if (tmeeForward.Results.InstalledFound)
                 {
-                    sb.AppendLine(Resources.Summary_UninstallingTMEEForwardService);
+                    sb.AppendLine(Resources.Summary_UninstallingVELNENORForwardService);
                     summaryControl.SummaryText = sb.ToString();
                     int ret = 0;
                     if (!tmeeForward.UninstallProduct(out ret))
                     {
-                        sb.AppendLine(String.Format(Resources.Summary_UninstallingTMEEForwardServiceFailed, tmeeForward.Results.VersionInstalled));
+                        sb.AppendLine(String.Format(Resources.Summary_UninstallingVELNENORForwardServiceFailed, tmeeForward.Results.VersionInstalled));
                         // 1605 is the Windows Installer code for a product that is not currently
                         // installed.
                         if (ret == 1605)
@@ -406,7 +406,7 @@ namespace CWSInstaller
                         summaryControl.EnableContinueButton();
                         return;
                     }
-                    sb.AppendLine(String.Format(Resources.Summary_UninstallingTMEEForwardServiceSucceed, tmeeForward.Results.VersionInstalled));
+                    sb.AppendLine(String.Format(Resources.Summary_UninstallingVELNENORForwardServiceSucceed, tmeeForward.Results.VersionInstalled));
                     
                 }
 
@@ -582,7 +582,7 @@ namespace CWSInstaller
         private void NeaitherInstalled(DetecedResult cws, DetecedResult tmeeForward)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(Resources.Summary_FailedToDetectTMEEForwardOrCWS);
+            sb.AppendLine(Resources.Summary_FailedToDetectVELNENORForwardOrCWS);
 
             summaryControl.SummaryText = sb.ToString();
             PlaceControl(psControl);
@@ -592,12 +592,12 @@ namespace CWSInstaller
             StringBuilder sb = new StringBuilder();
             if (tmeeForward.InstalledFound && tmeeForward.VersionInstalled != null)
             {
-                var str = String.Format(Resources.Summary_UninstallAndReinstallTMEEForward, tmeeForward.VersionInstalled);
+                var str = String.Format(Resources.Summary_UninstallAndReinstallVELNENORForward, tmeeForward.VersionInstalled);
                 sb.AppendLine(str);
             }
             else
             {
-                sb.AppendLine(Resources.Summary_WillInatallTMEEForward);
+                sb.AppendLine(Resources.Summary_WillInatallVELNENORForward);
             }
 
             if (cws.InstalledFound && cws.VersionInstalled != null)
