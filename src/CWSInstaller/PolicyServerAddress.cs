@@ -36,6 +36,9 @@ namespace CWSInstaller
         {
             InitializeComponent();
             addressGroupBox.Text = Branding.ProductName;
+            // The install thread may fill the screen before it is placed: with the handle made
+            // here, that is marshalled too.
+            CreateControl();
         }
 
         /// <summary>

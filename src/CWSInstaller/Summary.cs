@@ -17,6 +17,9 @@ namespace CWSInstaller
         public Summary()
         {
             InitializeComponent();
+            // The install thread may set the text before the summary is placed: with the handle
+            // made here, that is marshalled too.
+            CreateControl();
         }
 
         public string SummaryText

@@ -58,6 +58,8 @@ namespace CWSInstaller.Tests
             Assert.Contains("<add key=\"TMEEForwardPort\" value=\"8080\" />",
                 File.ReadAllText(Path.Combine(State, "Program Files", "AlmeZo", "ClientWebService", "web.config")));
             Assert.Equal("ClientWebService TCP 80\nTMEEForward TCP 8080\n", Rules());
+            Click("Finish");
+            WaitFor(() => Form.IsDisposed);
         }
 
         [Fact]
