@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -31,7 +30,7 @@ namespace CWSInstaller.Tests
         /// </summary>
         private void WaitForTheEnd()
         {
-            WaitFor(() => Form.Controls.OfType<Panel>().Single().Controls[0] is Summary && Find<Button>(Screen).Enabled);
+            WaitFor(() => Screen is Summary && Find<Button>(Screen).Enabled);
         }
 
         private static string Rules()

@@ -121,7 +121,7 @@ namespace CWSInstaller.Tests
 
         protected void WaitForScreen<T>()
         {
-            WaitFor(() => Form.Controls.OfType<Panel>().Single().Controls[0] is T);
+            WaitFor(() => Screen is T);
         }
 
         protected string SummaryText()
