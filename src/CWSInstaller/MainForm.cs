@@ -424,6 +424,8 @@ namespace CWSInstaller
         {
             if (MessageBox.Show(Resources.AreYouSureYouWishToCancel, Resources.InstallerMessageBoxCaption, MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
+                // The progress screen disables closing, so it is enabled again before the close.
+                cmdEnableX_Click();
                 Close();
             }
         }

@@ -7,16 +7,6 @@ namespace CWSInstaller.Tests
 {
     public class ProductTests : RunningInstaller
     {
-        /// <summary>
-        /// Records a product as an earlier install of another version would have.
-        /// </summary>
-        private static void Record(string product, string version, string properties)
-        {
-            var package = Path.Combine(State, product + ".msi");
-            File.WriteAllText(package, "ProductCode={" + Guid.NewGuid() + "}\nProductVersion=" + version + "\n");
-            Assert.Equal(0, MainForm.InstallNewMSI(package, properties));
-        }
-
         private void InstallWithHost(string host)
         {
             WaitForScreen<PolicyServerAddress>();

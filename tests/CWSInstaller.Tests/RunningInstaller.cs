@@ -72,6 +72,16 @@ namespace CWSInstaller.Tests
         }
 
         /// <summary>
+        /// Records a product as an earlier install of another version would have.
+        /// </summary>
+        protected static void Record(string product, string version, string properties)
+        {
+            var package = Path.Combine(State, product + ".msi");
+            File.WriteAllText(package, "ProductCode={" + Guid.NewGuid() + "}\nProductVersion=" + version + "\n");
+            Assert.Equal(0, MainForm.InstallNewMSI(package, properties));
+        }
+
+        /// <summary>
         /// The screen MainForm has placed in its panel.
         /// </summary>
         protected Control Screen

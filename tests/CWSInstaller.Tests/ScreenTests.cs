@@ -54,6 +54,25 @@ namespace CWSInstaller.Tests
         }
 
         [Fact]
+        public void ProgressCancelConfirmed_Closes()
+        {
+            // A newer version ends the analysis in the summary, which leaves closing disabled.
+            Record("TMEEForward", "6.0.0.1", "PORT=8080 POLICYSERVER=http://old.test/");
+            Start();
+            var install = Find<Button>(Screen, b => b.Text == "Install");
+
+            // Cancel is clicked on the progress screen before the analysis can change the screen.
+            Form.BeginInvoke((MethodInvoker)(() =>
+            {
+                install.PerformClick();
+                Find<Button>(Screen, b => b.Text == "Cancel").PerformClick();
+            }));
+
+            Assert.Equal("Are you sure you wish to cancel?", Answer(DialogResult.Yes));
+            WaitFor(() => Form.IsDisposed);
+        }
+
+        [Fact]
         public void UnmetPrerequisite_ShowsOnlyTheSummary_AndCloseCloses()
         {
             Start("Proxy cannot be installed together with Policy Server.");
