@@ -104,14 +104,13 @@ namespace CWSInstaller
                     var errorMessage = String.Format(Resources.FailedToGetResourceStreamWithException, ex);
                     Invoke((Func<DialogResult>) (() => MessageBox.Show( errorMessage)));
                 }
-                // After an exception, the result reflects only whether a file exists at
-                // destinationPath.
-                if (!File.Exists(destinationPath))
-                    return false;
-                return true;
+                // After an exception, a file at destinationPath may be partial or empty.
+                return false;
             }
             finally
             {
+                if (myStreamOrNull != null)
+                    myStreamOrNull.Dispose();
                 GC.Collect();
             }
         }
