@@ -318,11 +318,10 @@ namespace CWSInstaller
                         cws.RestartWebSite(sb);
                     }
 
-                // Dictionary.Add throws if both ports are equal. The outer catch then shows the
-                // exception, and the summary is never completed.
+                // If both ports are equal, the port is opened once, under TMEEForward's name.
                 Dictionary<int, string> firewallRule = new Dictionary<int, string>();
-                firewallRule.Add(cws.InstalledCWSPort(), cws.ProductName);
-                firewallRule.Add(tmeeForward.Results.Port, tmeeForward.ProductName);
+                firewallRule[cws.InstalledCWSPort()] = cws.ProductName;
+                firewallRule[tmeeForward.Results.Port] = tmeeForward.ProductName;
                 AddRuleToWindowsFirewall(firewallRule);
 
 
@@ -540,8 +539,8 @@ namespace CWSInstaller
                     // The firewall ports are collected and removed before the products are
                     // uninstalled.
                     Dictionary<int, string> firewallRule = new Dictionary<int, string>();
-                    firewallRule.Add(cws.InstalledCWSPort(), cws.ProductName);
-                    firewallRule.Add(tmForward.Results.Port, tmForward.ProductName);
+                    firewallRule[cws.InstalledCWSPort()] = cws.ProductName;
+                    firewallRule[tmForward.Results.Port] = tmForward.ProductName;
                     RemoveRuleFromWindowsFirewall(firewallRule);
 
                     UninstallAllProducts();

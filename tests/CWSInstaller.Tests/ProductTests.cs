@@ -56,7 +56,11 @@ namespace CWSInstaller.Tests
         {
             Start();
             Click("Install");
+            // The policy server on the forwarder's port puts both products on one port.
+            WaitForScreen<PolicyServerAddress>();
+            On(() => Find<NumericUpDown>(Screen).Value = 8080);
             InstallWithHost("ps.test");
+            Assert.Equal("TMEEForward TCP 8080\n", Rules());
             Dispose();
             Start();
             Click("Install");
