@@ -28,7 +28,7 @@ namespace CWSInstaller
         /// <summary>
         /// Prevent user closing the form
         /// </summary>
-        private const Int32 SC_CLOSE = unchecked((Int32)0Xf060);
+        private const Int32 SC_CLOSE = 0Xf060;
 
         private const Int32 MF_ENABLED = 0X0000;
 
