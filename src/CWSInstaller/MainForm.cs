@@ -219,7 +219,7 @@ namespace CWSInstaller
             welcomeControl.install += WelcomeControlOnInstall;
             progressControl.cancelInstall += ProgressControlOnCancelInstall;
 
-            psControl.cancelAddress += new PolicyServerAddress.cancelPSAddress(cancelIninstall);
+            psControl.cancelAddress += new PolicyServerAddress.cancelPSAddress(cancelInstall);
             psControl.addressReady += new PolicyServerAddress.continuePSAddress(PSAddressReady);
         }
 
@@ -418,7 +418,7 @@ namespace CWSInstaller
                 this.Invoke((Func<DialogResult>)(() => MessageBox.Show(ex.ToString())));
             }
         }
-        private void cancelIninstall()
+        private void cancelInstall()
         {
             if (MessageBox.Show(Resources.AreYouSureYouWishToCancel, Resources.InstallerMessageBoxCaption, MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
@@ -431,7 +431,7 @@ namespace CWSInstaller
         private void ProgressControlOnCancelInstall()
         {
 
-            cancelIninstall();
+            cancelInstall();
         }
 
         private void WelcomeControlOnInstall()
@@ -579,7 +579,7 @@ namespace CWSInstaller
         }
 
         [Obsolete]
-        private void NeaitherInstalled(DetecedResult cws, DetecedResult tmeeForward)
+        private void NeitherInstalled(DetecedResult cws, DetecedResult tmeeForward)
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine(Resources.Summary_FailedToDetectVELNENORForwardOrCWS);
