@@ -127,19 +127,19 @@ namespace CWSInstaller
             try
             {
                 // First IPv4 address of this host. It stays empty if none is found.
-                string ipAddressAbove50 = "";
+                string hostIPv4Address = "";
                 foreach (var ipAddress in Dns.GetHostAddresses(Dns.GetHostName()))
                 {
                     if (ipAddress.AddressFamily == AddressFamily.InterNetwork)
                     {
-                        ipAddressAbove50 = ipAddress.ToString();
+                        hostIPv4Address = ipAddress.ToString();
                         break;
                     }
                 }
 
                 sb.AppendLine(Resources.Summary_InstallationIsSuccessful);
                 sb.AppendLine(Resources.Summary_YouCanInstallClientToConnectToThisComputer);
-                sb.Append(String.Format(Resources.Summary_LegacyClientCanUse, ipAddressAbove50));
+                sb.Append(String.Format(Resources.Summary_LegacyClientCanUse, hostIPv4Address));
                 int CWSport = ((CWS)_products[(int)ProductEnum.CWS]).InstalledCWSPort();
                 // Port 80 is left out of the address, so it reads as a plain host.
                 if (CWSport != 80)
@@ -149,24 +149,23 @@ namespace CWSInstaller
                 // The registry value overrides the port from this run. The 64-bit view is checked
                 // first, then Wow6432Node. A missing "port" value yields null and an empty port in
                 // the text. A non-string value throws and is caught below.
-                string port_for_xg = _products[(int)ProductEnum.TMEEForward].Results.Port.ToString();
+                string tmeeForwardPort = _products[(int)ProductEnum.TMEEForward].Results.Port.ToString();
                 using (RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\AlmeZo\\TMEEForward", false))
                 {
                     if (rk != null)
                     {
-                        port_for_xg = (string)rk.GetValue("port");
+                        tmeeForwardPort = (string)rk.GetValue("port");
                     }
                     else
                     {
                         using (RegistryKey rkWow = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\AlmeZo\\TMEEForward", false))
                         {
                             if (rkWow != null)
-                                port_for_xg = (string)rkWow.GetValue("port");
+                                tmeeForwardPort = (string)rkWow.GetValue("port");
                         }
                     }
                 }
-                var sXg =  String.Format(Resources.Summary_50ClientCanUse, ipAddressAbove50,port_for_xg);
-                sb.AppendLine(sXg);
+                sb.AppendLine(String.Format(Resources.Summary_50ClientCanUse, hostIPv4Address,tmeeForwardPort));
                 return sb.ToString();
             } catch (Exception ex)
             {
@@ -592,8 +591,7 @@ namespace CWSInstaller
             StringBuilder sb = new StringBuilder();
             if (tmeeForward.InstalledFound && tmeeForward.VersionInstalled != null)
             {
-                var str = String.Format(Resources.Summary_UninstallAndReinstallVELNENORForward, tmeeForward.VersionInstalled);
-                sb.AppendLine(str);
+                sb.AppendLine(String.Format(Resources.Summary_UninstallAndReinstallVELNENORForward, tmeeForward.VersionInstalled));
             }
             else
             {
@@ -602,9 +600,7 @@ namespace CWSInstaller
 
             if (cws.InstalledFound && cws.VersionInstalled != null)
             {
-                var str = String.Format(Resources.Summary_UninstallAndReinstallCWS, cws.VersionInstalled);
-
-                sb.AppendLine(str);
+                sb.AppendLine(String.Format(Resources.Summary_UninstallAndReinstallCWS, cws.VersionInstalled));
                 // An existing CWS pre-fills the address screen. This assumes PolicyServerAddress
                 // is set whenever a version was found.
                 psControl.SetPolicyServerAddress(cws.PolicyServerAddress.Host, cws.PolicyServerAddress.Port);
