@@ -26,16 +26,16 @@ namespace CWSInstaller
             try
             {
 
-                string str = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"AlmeZo\PolicyServer\PolicyServerWindowService.exe");
-                if (File.Exists(str))
+                string servicePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"AlmeZo\PolicyServer\PolicyServerWindowService.exe");
+                if (File.Exists(servicePath))
                 {
                     // Loading the file reads its assembly version; if the file is not a .NET
                     // assembly or cannot be loaded, the catch below reports it as not found.
-                    Assembly asm = Assembly.LoadFile(str);
+                    Assembly asm = Assembly.LoadFile(servicePath);
                     Version ver = asm.GetName().Version;
                     // The address always points to this machine, and no operation is offered even
                     // when the server is installed.
-                    Results = new DetecedResult() { InstalledFound = true, AllowedOperation = AllowedOperation.None, Location = str, PolicyServerAddress = new Uri(@"http://localhost"), VersionInstalled = ver };
+                    Results = new DetecedResult() { InstalledFound = true, AllowedOperation = AllowedOperation.None, Location = servicePath, PolicyServerAddress = new Uri(@"http://localhost"), VersionInstalled = ver };
                     return Results;
                 }
 
